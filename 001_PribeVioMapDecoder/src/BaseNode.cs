@@ -27,6 +27,10 @@ namespace PribeVio.MapDecoder {
         public Field(string name, Type parent, Field nodeLink)
             : base(name, parent, nodeLink) {
         }
+
+        public Field(string name)
+            : this(name, null, null) {
+        }
     }
 
     public class Method : BaseNode<Type, Method> {
@@ -42,6 +46,11 @@ namespace PribeVio.MapDecoder {
             : base(name, parent, nodeLink) {
             // Starts empty so FullName can join it without a null check.
             Parameters = new List<Parameter>();
+        }
+
+        public Method(string name, Parameters parameters)
+            : this(name, null, null) {
+            Parameters = parameters;
         }
 
         public override string ToString() {
@@ -88,11 +97,18 @@ namespace PribeVio.MapDecoder {
             : this(typename, null, parent, nodeLink) {
         }
 
+        public Parameter(string typename)
+            : this(typename, null, null) {
+        }
+
         public override string ToString() {
             // No separator is inserted between type and name; a parameter made without a name
             // shows only its type, since null concatenates as empty.
             return TypeName + Name;
         }
+    }
+
+    public class Parameters : List<Parameter> {
     }
 
 }

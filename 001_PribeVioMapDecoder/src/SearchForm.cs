@@ -137,10 +137,12 @@ namespace PribeVio.MapDecoder
 
                 if (changedText != null)
                 {
-                    // Assigning Text raises TextChanged again. The flag is back to true, so that
-                    // pass treats the decoded text as fresh input.
+                    // Assigning Text raises TextChanged again. The flag is still false, so that
+                    // pass only recolours; it is set back to true after the write.
                     txtSearch.Text = changedText;
                 }
+
+                txtSearchChangedUser = true;
             }
 
             SetTextColor();
@@ -223,7 +225,7 @@ namespace PribeVio.MapDecoder
                 }
             }
 
-            txtSearchChangedUser = true;
+            txtSearchChangedUser = false;
 
             // Null means nothing was replaced, and the caller then leaves the box untouched.
             return NewText == OldText ? null : NewText;
