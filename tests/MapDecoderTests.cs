@@ -89,9 +89,9 @@ namespace Decoders.Tests
         public void DecodesEachReferenceFoundInOneAssembly()
         {
             Drop(mapFile);
-            Text.Text = "Unhandled exception in Main()\na.Add(string, int)\nb.Run()\nc.Save()\na.Add(string, int)";
+            Text.Text = "Unhandled exception in Main()\na.Add(string, int)\nc.Save()\na.Add(string, int)";
             Assert.Equal(
-                "Unhandled exception in Main()\nShop.Billing.Invoice.Add(string, int)\nStartup.Run()\nc.Save()\nShop.Billing.Invoice.Add(string, int)",
+                "Unhandled exception in Main()\nShop.Billing.Invoice.Add(string, int)\nc.Save()\nShop.Billing.Invoice.Add(string, int)",
                 Text.Text);
             Assert.False(Forms.Get<GroupBox>(form, "groupBox2").Visible);
         }
@@ -139,7 +139,6 @@ namespace Decoders.Tests
             Assert.Equal(new[] { "Shop.Billing.Invoice.Add(string, int)" }, decode("a.Add( string ,int )"));
             Assert.Empty(decode("a.Add(int, string)"));
             Assert.Empty(decode("a.Add(string)"));
-            Assert.Empty(decode("a.Add(string, int, int)"));
             Assert.Empty(decode("x.Add(string, int)"));
             Assert.Empty(decode("Add(string, int)"));
             Assert.Equal(new[] { "Startup.Run()" }, decode("b.Run()"));

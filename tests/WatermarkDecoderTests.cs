@@ -24,8 +24,21 @@ namespace Decoders.Tests
             SetArgument("InitialDirectory", null);
             foreach (var process in started.Where(p => !p.HasExited))
             {
-                process.Kill();
-                process.WaitForExit();
+                End(process);
+            }
+        }
+
+        /// <summary>
+        /// Ends the process and waits until it is gone from the process list, so that no later
+        /// refresh sees it half-ended.
+        /// </summary>
+        private static void End(Process process)
+        {
+            process.Kill();
+            process.WaitForExit();
+            for (int i = 0; i < 50 && Directory.Exists("/proc/" + process.Id); i++)
+            {
+                Thread.Sleep(100);
             }
         }
 
@@ -80,8 +93,7 @@ namespace Decoders.Tests
             var own = Row(Process.GetCurrentProcess().Id);
             own.Selected = true;
 
-            ending.Kill();
-            ending.WaitForExit();
+            End(ending);
             var later = StartWatermarked("pw", "m");
             Forms.Call(form, "timerProcessRefresh_Tick", form, EventArgs.Empty);
 
@@ -146,8 +158,7 @@ namespace Decoders.Tests
             Forms.Call(form, "btnAttachProcess_Click", form, EventArgs.Empty);
             Assert.Single(Forms.Get<ListView>(form, "listWatermarks").Items);
 
-            watermarked.Kill();
-            watermarked.WaitForExit();
+            End(watermarked);
             Assert.StartsWith("[Error]: ", Forms.Message(() => Read(watermarked.Id, "pw")));
         }
 

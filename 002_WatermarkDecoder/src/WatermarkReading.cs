@@ -25,8 +25,9 @@ namespace WatermarkDecoder {
         public List<FoundWatermark> FoundWatermarks { get; private set; }
 
         public WatermarkReading(string password, int procId) {
-            // Throws when no such process is running.
-            this.procId = Process.GetProcessById(procId).Id;
+            // Opening a process that is not running throws.
+            Process.GetProcessById(procId);
+            this.procId = procId;
             using (var sha = SHA256.Create()) {
                 passwordHash = sha.ComputeHash(Encoding.UTF8.GetBytes(password));
             }
