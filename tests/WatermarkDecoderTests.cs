@@ -104,6 +104,32 @@ namespace Decoders.Tests
         }
 
         [Fact]
+        public void ListsProcessesWhileOthersEnd()
+        {
+            bool churning = true;
+            var churn = new Thread(() =>
+            {
+                while (churning)
+                {
+                    Process.Start(new ProcessStartInfo("true") { UseShellExecute = false }).WaitForExit();
+                }
+            });
+            churn.Start();
+            try
+            {
+                ShowForm();
+                Forms.Call(form, "timerProcessRefresh_Tick", form, EventArgs.Empty);
+            }
+            finally
+            {
+                churning = false;
+                churn.Join();
+            }
+
+            Assert.NotNull(Row(Process.GetCurrentProcess().Id));
+        }
+
+        [Fact]
         public void StartsTheProgramPickedInTheInitialDirectory()
         {
             SetArgument("InitialDirectory", Folder);

@@ -32,11 +32,23 @@ namespace WatermarkDecoder {
             }
         }
 
+        /// <summary>
+        /// Under Mono the name is read only when asked for, and that throws once the process has
+        /// ended; such a process is left out of this refresh.
+        /// </summary>
+        private bool HasName(Process process) {
+            try {
+                return process.ProcessName != null;
+            } catch (InvalidOperationException) {
+                return false;
+            }
+        }
+
         private void timerProcessRefresh_Tick(object sender, EventArgs e) {
             // Snapshot the rows before adding, so rows added in this pass are never tested for
             // removal.
             ListViewItem[] prevProcesses = listProcesses.Items.Cast<ListViewItem>().ToArray();
-            Process[] currentProcesses = Process.GetProcesses();
+            Process[] currentProcesses = Process.GetProcesses().Where(HasName).ToArray();
 
             Dictionary<Process, string> currentCache = new Dictionary<Process, string>();;
 
