@@ -42,6 +42,7 @@ namespace PribeVio.MapDecoder
         public IDictionary<Method, string> SearchAllMethodsByName(string text)
         {
             var found = new Dictionary<Method, string>();
+            var classes = Descendants().OfType<Class>().ToList();
             foreach (var reference in new Parser().SearchMethod(text, this))
             {
                 // "a.Add" names the method Add of the class that the obfuscated build calls "a".
@@ -54,7 +55,7 @@ namespace PribeVio.MapDecoder
                 string className = reference.Key.Name.Substring(0, dot);
                 string methodName = reference.Key.Name.Substring(dot + 1);
                 var typeNames = reference.Key.Parameters.Select(p => p.TypeName.Trim());
-                foreach (var @class in Descendants().OfType<Class>())
+                foreach (var @class in classes)
                 {
                     if (!@class.nodes.Values.OfType<Class>().Any(c => c.Name == className))
                     {
