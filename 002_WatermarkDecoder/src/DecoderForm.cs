@@ -89,6 +89,9 @@ namespace WatermarkDecoder {
                 if (!found)
                     listProcesses.Items.Remove(prev);
             }
+
+            foreach (var proc in currentProcesses)
+                proc.Dispose();
         }
 
         private void btnStartProcess_Click(object sender, EventArgs e) {
@@ -99,8 +102,9 @@ namespace WatermarkDecoder {
                 dialog.InitialDirectory = Program.InitialDirectory;
             }
             if (dialog.ShowDialog() == DialogResult.OK) {
-                Process.Start(@dialog.FileName);
+                Process.Start(@dialog.FileName)?.Dispose();
             }
+            dialog.Dispose();
         }
 
         private void btnAttachProcess_Click(object sender, EventArgs e) {
@@ -118,16 +122,17 @@ namespace WatermarkDecoder {
                 try {
                     listWatermarks.Items.Clear();
 
-                    var wKReader = new WatermarkReading(textPassword.Text, procId);
-                    wKReader.Left = wKReader.Top = 0;
-                    // ShowDialog blocks until reading ends, so FoundWatermarks is complete below.
-                    wKReader.ShowDialog();
-                    foreach(var wk in wKReader.FoundWatermarks) {
-                        listWatermarks.Items.Add(new ListViewItem(new[] { wk.Number.ToString(), wk.Message }));
+                    using (var wKReader = new WatermarkReading(textPassword.Text, procId)) {
+                        wKReader.Left = wKReader.Top = 0;
+                        // ShowDialog blocks until reading ends, so FoundWatermarks is complete below.
+                        wKReader.ShowDialog();
+                        foreach(var wk in wKReader.FoundWatermarks) {
+                            listWatermarks.Items.Add(new ListViewItem(new[] { wk.Number.ToString(), wk.Message }));
+                        }
                     }
                 }
                 catch (Exception exc) {
-                    MessageBox.Show("[Error]: " + exc.Message, @"Error", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                    MessageBox.Show("[Error]: " + exc.Message, @"Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
             }
         }

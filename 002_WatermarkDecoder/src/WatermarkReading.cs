@@ -26,7 +26,7 @@ namespace WatermarkDecoder {
 
         public WatermarkReading(string password, int procId) {
             // Opening a process that is not running throws.
-            Process.GetProcessById(procId);
+            Process.GetProcessById(procId).Dispose();
             this.procId = procId;
             using (var sha = SHA256.Create()) {
                 passwordHash = sha.ComputeHash(Encoding.UTF8.GetBytes(password));
