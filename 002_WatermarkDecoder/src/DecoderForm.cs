@@ -126,6 +126,8 @@ namespace WatermarkDecoder {
                         wKReader.Left = wKReader.Top = 0;
                         // ShowDialog blocks until reading ends, so FoundWatermarks is complete below.
                         wKReader.ShowDialog();
+                        if (wKReader.Error != null)
+                            throw wKReader.Error;
                         foreach(var wk in wKReader.FoundWatermarks) {
                             listWatermarks.Items.Add(new ListViewItem(new[] { wk.Number.ToString(), wk.Message }));
                         }

@@ -24,6 +24,11 @@ namespace WatermarkDecoder {
 
         public List<FoundWatermark> FoundWatermarks { get; private set; }
 
+        /// <summary>
+        /// Why reading failed, or null when it ended normally.
+        /// </summary>
+        public Exception Error { get; private set; }
+
         public WatermarkReading(string password, int procId) {
             // Opening a process that is not running throws.
             Process.GetProcessById(procId).Dispose();
@@ -39,7 +44,7 @@ namespace WatermarkDecoder {
             ClientSize = new Size(260, 40);
             Controls.Add(new Label { Text = "Reading the memory of process " + procId + "...", Dock = DockStyle.Fill, TextAlign = ContentAlignment.MiddleCenter });
             worker.DoWork += (sender, e) => ReadMemory();
-            worker.RunWorkerCompleted += (sender, e) => Close();
+            worker.RunWorkerCompleted += (sender, e) => { Error = e.Error; Close(); };
             Shown += (sender, e) => worker.RunWorkerAsync();
         }
 
