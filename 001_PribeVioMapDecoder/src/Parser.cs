@@ -16,7 +16,6 @@ namespace PribeVio.MapDecoder
             var methodWithParametersRegExp =
                 new System.Text.RegularExpressions.Regex(@"([a-zA-Z_/$][^\(\)]*)\(([^\(\)]*)\)($|(.)?)");
 
-            var methodRegExp = new System.Text.RegularExpressions.Regex(@"([a-zA-Z_/$][^\(\)]*)");
             var match = methodWithParametersRegExp.Match(text);
             while (match.Success)
             {

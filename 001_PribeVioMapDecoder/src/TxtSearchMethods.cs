@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace PribeVio.MapDecoder {
     struct TxtSearchMethods {
         /// <summary>
-        /// Maps one method name string to another.
+        /// Maps each decoded full method name to the name of its assembly.
         /// </summary>
         public IDictionary<string, string> MethodName;
     }

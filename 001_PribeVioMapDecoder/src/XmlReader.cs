@@ -43,9 +43,9 @@ namespace PribeVio.MapDecoder
                             var method = new Method(name, GetParameters(childXmlNode));
                             // Methods are keyed as name plus parameters, e.g. "Foo :int string".
                             // This keeps overloads under one parent distinct.
-                            string nMethod = name + " :" + string.Join(" ", method.Parameters);
+                            string methodKey = name + " :" + string.Join(" ", method.Parameters);
 
-                            parentNode.AddNode(method, nMethod);
+                            parentNode.AddNode(method, methodKey);
                             break;
                         case ObfuscationMapNames.ObfuscationMapXmlTags.Field:
                             name = childXmlNode.Attributes[ObfuscationMapNames.ObfuscationMapXmlTags.SingleAttributeName].Value;
