@@ -142,7 +142,7 @@ namespace Decoders.Tests
             Assert.Empty(decode("x.Add(string, int)"));
             Assert.Empty(decode("Add(string, int)"));
             Assert.Equal(new[] { "Startup.Run()" }, decode("b.Run()"));
-            Assert.Equal("Shop.Core", project.SearchAllMethodsByName("b.Run()").Single().Key.NodeLink.AssembleName);
+            Assert.Equal("Shop.Core", project.SearchAllMethodsByName("b.Run()").Single().Key.NodeLink.AssemblyName);
         }
 
         [Fact]

@@ -40,7 +40,7 @@ namespace PribeVio.MapDecoder {
         /// The setter ignores the value; the name always comes from the parent type, which must not
         /// be null when read.
         /// </summary>
-        public String AssembleName { get { return Parent.AssembleName; } set { } }
+        public String AssemblyName { get { return Parent.AssemblyName; } set { } }
 
         public Method(string name, Type parent, Method nodeLink)
             : base(name, parent, nodeLink) {

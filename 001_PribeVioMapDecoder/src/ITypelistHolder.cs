@@ -6,9 +6,9 @@ namespace PribeVio.MapDecoder
     public interface ITypelistHolder
     {
         /// <summary>
-        /// Types held by this container; each Method reads its AssembleName through its parent.
+        /// Types held by this container; each Method reads its AssemblyName through its parent.
         /// </summary>
         List<Type> TypeList { get; set; }
-        String AssembleName { get; set; }
+        String AssemblyName { get; set; }
     }
 }

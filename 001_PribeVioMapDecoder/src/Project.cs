@@ -146,7 +146,7 @@ namespace PribeVio.MapDecoder
             }
         }
 
-        public String AssembleName
+        public String AssemblyName
         {
             get
             {

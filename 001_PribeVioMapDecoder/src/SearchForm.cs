@@ -31,8 +31,6 @@ namespace PribeVio.MapDecoder
         private bool txtSearchChangedUser = true;
         private List<CheckBox> listCheckBox = new List<CheckBox>();
 
-        [SuppressMessage("Microsoft.Reliability", "CA2000:DisposeObjectsBeforeLosingScope",
-            Justification = "root is reassigned. We must not present set in the class: SearchForm or to watch it dispose in the finally block.")]
         public SearchForm()
         {
             InitializeComponent();
@@ -44,7 +42,7 @@ namespace PribeVio.MapDecoder
 
         private IDictionary<Method, string> FoundMethod { get; set; }
 
-        private List<string> ListAssembleName { get; set; }
+        private List<string> ListAssemblyName { get; set; }
 
         public event EventHandler itemChanged;
 
@@ -87,10 +85,10 @@ namespace PribeVio.MapDecoder
 
         private void btnFilePick_Click(object sender, EventArgs e)
         {
-            ShowDialog();
+            ShowFileDialog();
         }
 
-        private void ShowDialog()
+        private void ShowFileDialog()
         {
             if (fileDialog.ShowDialog() == DialogResult.OK)
             {
@@ -130,10 +128,10 @@ namespace PribeVio.MapDecoder
                 groupBox2.Visible = false;
                 if (tree == null)
                 {
-                    ShowDialog();
+                    ShowFileDialog();
                 }
 
-                string changedText = GetAssembleName();
+                string changedText = GetDecodedText();
 
                 if (changedText != null)
                 {
@@ -159,19 +157,18 @@ namespace PribeVio.MapDecoder
                     int startIndex = txtSearch.Text.IndexOf(element.Key);
                     if (startIndex != -1)
                     {
-                        int endIndex = element.Key.Length;
-                        System.Drawing.Color assembleNameColor = new System.Drawing.Color();
+                        System.Drawing.Color assemblyNameColor = new System.Drawing.Color();
                         foreach (var cb in listCheckBox)
                         {
                             if (element.Value == cb.Text)
                             {
-                                assembleNameColor = cb.ForeColor;
+                                assemblyNameColor = cb.ForeColor;
                             }
                         }
 
                         txtSearch.SelectionStart = startIndex;
-                        txtSearch.SelectionLength = endIndex;
-                        txtSearch.SelectionColor = assembleNameColor;
+                        txtSearch.SelectionLength = element.Key.Length;
+                        txtSearch.SelectionColor = assemblyNameColor;
                     }
                 }
             }
@@ -181,21 +178,21 @@ namespace PribeVio.MapDecoder
         {
         }
 
-        private string GetAssembleName()
+        private string GetDecodedText()
         {
             FoundMethod = tree.SearchAllMethodsByName(OldText);
-            ListAssembleName = new List<string>();
+            ListAssemblyName = new List<string>();
             // Collects each assembly once, in the order its first match appears.
             foreach (var element in FoundMethod)
             {
-                var assembleName = element.Key.NodeLink.AssembleName;
-                if (!ListAssembleName.Contains(assembleName))
+                var assemblyName = element.Key.NodeLink.AssemblyName;
+                if (!ListAssemblyName.Contains(assemblyName))
                 {
-                    ListAssembleName.Add(element.Key.NodeLink.AssembleName);
+                    ListAssemblyName.Add(assemblyName);
                 }
             }
 
-            if (ListAssembleName.Count > 1)
+            if (ListAssemblyName.Count > 1)
             {
                 groupBox2.Visible = true;
 
@@ -204,7 +201,7 @@ namespace PribeVio.MapDecoder
                 // Adding a button sets it Checked, which raises CheckedChanged. This flag makes
                 // the handler ignore those calls until every button exists.
                 pushBtnAdded = false;
-                foreach (var element in ListAssembleName)
+                foreach (var element in ListAssemblyName)
                 {
                     listCheckBox.Add(PushButtonAdd(element, deltaWidth));
                     deltaWidth += 120;
@@ -231,7 +228,7 @@ namespace PribeVio.MapDecoder
             return NewText == OldText ? null : NewText;
         }
 
-        private CheckBox PushButtonAdd(string Name, int deltaWidth)
+        private CheckBox PushButtonAdd(string assemblyName, int deltaWidth)
         {
             CheckBox checkBox = new CheckBox
             {
@@ -244,7 +241,7 @@ namespace PribeVio.MapDecoder
             checkBox.CheckedChanged += this.checkBox_CheckedChanged;
             checkBox.ForeColor = Color.GetRandomColor();
             checkBox.CheckState = CheckState.Checked;
-            checkBox.Text = Name;
+            checkBox.Text = assemblyName;
             checkBox.UseVisualStyleBackColor = true;
             groupBox2.Controls.Add(checkBox);
             return checkBox;
@@ -280,18 +277,18 @@ namespace PribeVio.MapDecoder
             NewText = OldText;
             txtSearch.Text = OldText;
 
-            var list = new List<Method>();
-            var list_string = new List<string>();
+            var foundMethods = new List<Method>();
+            var foundTexts = new List<string>();
             foreach (var element in FoundMethod)
             {
-                list.Add(element.Key);
-                list_string.Add(element.Value);
+                foundMethods.Add(element.Key);
+                foundTexts.Add(element.Value);
             }
 
             // Stays empty unless at least one replacement happens.
             string textOut = "";
 
-            GetEqualMethodsName(list, list_string, true, NewText, ref textOut);
+            GetEqualMethodsName(foundMethods, foundTexts, true, NewText, ref textOut);
 
             return textOut;
         }
@@ -312,21 +309,21 @@ namespace PribeVio.MapDecoder
                 foreach (var checkBox in listCheckBox)
                 {
                     var textOther = "";
-                    if (method.NodeLink.AssembleName == checkBox.Text && checkBox.Checked)
+                    if (method.NodeLink.AssemblyName == checkBox.Text && checkBox.Checked)
                     {
                         outText = method.NodeLink.FullName;
                         if (!txtSearchMethods.MethodName.ContainsKey(outText))
                         {
-                            txtSearchMethods.MethodName.Add(outText, method.NodeLink.AssembleName);
+                            txtSearchMethods.MethodName.Add(outText, method.NodeLink.AssemblyName);
                         }
 
                         var startIndex = foundMethod.IndexOf(method) + 1;
                         var length = foundMethod.Count - startIndex;
-                        var NewFoundMethod = foundMethod.GetRange(startIndex, length);
-                        var NewReplace = replace.GetRange(startIndex, length);
+                        var newFoundMethod = foundMethod.GetRange(startIndex, length);
+                        var newReplace = replace.GetRange(startIndex, length);
 
                         var newMethods = new List<string>();
-                        foreach (var element in NewFoundMethod)
+                        foreach (var element in newFoundMethod)
                         {
                             newMethods.Add(string.Format("{0}({1})", element.Name, string.Join(", ", element.Parameters)));
                         }
@@ -337,10 +334,10 @@ namespace PribeVio.MapDecoder
                         {
                             // The recursive call sees a one-element list, so at most one later
                             // duplicate is joined per match.
-                            NewFoundMethod = NewFoundMethod.GetRange(index, 1);
-                            NewReplace = NewReplace.GetRange(index, 1);
+                            newFoundMethod = newFoundMethod.GetRange(index, 1);
+                            newReplace = newReplace.GetRange(index, 1);
 
-                            textOther = GetEqualMethodsName(NewFoundMethod, NewReplace, false, text, ref textOut);
+                            textOther = GetEqualMethodsName(newFoundMethod, newReplace, false, text, ref textOut);
                             if (textOther.Length > 0)
                             {
                                 outText += comma + textOther;
