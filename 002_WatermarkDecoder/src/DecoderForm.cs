@@ -50,21 +50,21 @@ namespace WatermarkDecoder {
             ListViewItem[] prevProcesses = listProcesses.Items.Cast<ListViewItem>().ToArray();
             Process[] currentProcesses = Process.GetProcesses().Where(HasName).ToArray();
 
-            Dictionary<Process, string> currentCache = new Dictionary<Process, string>();;
+            Dictionary<Process, string> currentCache = new Dictionary<Process, string>();
 
             foreach(var proc in currentProcesses) {
-                string procID = proc.ProcessName;
+                string procName = proc.ProcessName;
                 string procPID = proc.Id.ToString();
                 // The path is cached per Process object so the removal pass compares the same text
                 // without reading MainModule a second time.
                 string procPath = currentCache[proc] = ProcessPath(proc);
-                ListViewItem item = new ListViewItem(new[]{ procID, procPID, procPath });
+                ListViewItem item = new ListViewItem(new[]{ procName, procPID, procPath });
 
                 bool found = false;
                 foreach (var prev in prevProcesses) {
                     // A row counts as unchanged only if name, PID and path all match, so it stays
                     // in place and keeps its selection.
-                    if (prev.SubItems[0].Text == procID && prev.SubItems[1].Text == procPID && prev.SubItems[2].Text == procPath) {
+                    if (prev.SubItems[0].Text == procName && prev.SubItems[1].Text == procPID && prev.SubItems[2].Text == procPath) {
                         found = true;
                         break;
                     }
@@ -77,10 +77,10 @@ namespace WatermarkDecoder {
             foreach (var prev in prevProcesses) {
                 bool found = false;
                 foreach (var current in currentProcesses) {
-                    var procID = current.ProcessName;
+                    var procName = current.ProcessName;
                     var procPID = current.Id.ToString();
                     var procPath = currentCache[current];
-                    if (prev.SubItems[0].Text == procID && prev.SubItems[1].Text == procPID && prev.SubItems[2].Text == procPath) {
+                    if (prev.SubItems[0].Text == procName && prev.SubItems[1].Text == procPID && prev.SubItems[2].Text == procPath) {
                         found = true;
                         break;
                     }
@@ -102,7 +102,7 @@ namespace WatermarkDecoder {
                 dialog.InitialDirectory = Program.InitialDirectory;
             }
             if (dialog.ShowDialog() == DialogResult.OK) {
-                Process.Start(@dialog.FileName)?.Dispose();
+                Process.Start(dialog.FileName)?.Dispose();
             }
             dialog.Dispose();
         }
@@ -122,13 +122,13 @@ namespace WatermarkDecoder {
                 try {
                     listWatermarks.Items.Clear();
 
-                    using (var wKReader = new WatermarkReading(textPassword.Text, procId)) {
-                        wKReader.Left = wKReader.Top = 0;
+                    using (var reading = new WatermarkReading(textPassword.Text, procId)) {
+                        reading.Left = reading.Top = 0;
                         // ShowDialog blocks until reading ends, so FoundWatermarks is complete below.
-                        wKReader.ShowDialog();
-                        if (wKReader.Error != null)
-                            throw wKReader.Error;
-                        foreach(var wk in wKReader.FoundWatermarks) {
+                        reading.ShowDialog();
+                        if (reading.Error != null)
+                            throw reading.Error;
+                        foreach(var wk in reading.FoundWatermarks) {
                             listWatermarks.Items.Add(new ListViewItem(new[] { wk.Number.ToString(), wk.Message }));
                         }
                     }
